@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a coin trigger.
+/// </summary>
+public class Coin : MonoBehaviour
+{
+}

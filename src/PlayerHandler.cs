@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayerHandler : MonoBehaviour
+{
+    public float currentBoost;
+    public GameObject boostParticles;
+}

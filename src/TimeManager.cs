@@ -1,0 +1,12 @@
+/// <summary>
+/// Time left in the round.
+/// </summary>
+public class TimeManager : ALRORIOSingleton<TimeManager>
+{
+    public float timeLeft;
+
+    public void AddTimeByAIDeath(int seconds)
+    {
+        timeLeft += seconds;
+    }
+}

@@ -1,0 +1,157 @@
+// Stand-in for the Google Mobile Ads (AdMob) SDK: ads load on a later frame, as the SDK answers
+// later on the main thread, and showing one prints it. No network is asked.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId)
+        {
+            Debug.Log("AdMob initialized for " + appId);
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
+
+        readonly int width, height;
+
+        public AdSize(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public override string ToString()
+        {
+            return width + "x" + height;
+        }
+    }
+
+    public enum AdPosition
+    {
+        Bottom
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>What the ad types share: a load that completes on the next frame, and Destroy.</summary>
+    public abstract class AdBase
+    {
+        protected readonly string unitId;
+        protected bool loaded, destroyed;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        protected AdBase(string unitId)
+        {
+            this.unitId = unitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Engine.Later(() =>
+            {
+                if (!destroyed)
+                {
+                    loaded = true;
+                    if (OnAdLoaded != null)
+                        OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
+        }
+
+        /// <summary>A full-screen ad opens, then closes when the player returns.</summary>
+        protected void ShowFullScreen(string what)
+        {
+            Debug.Log("AdMob: " + what + " " + unitId + " shown");
+            if (OnAdOpening != null)
+                OnAdOpening(this, EventArgs.Empty);
+            if (OnAdClosed != null)
+                OnAdClosed(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            destroyed = true;
+            loaded = false;
+            Debug.Log("AdMob: " + GetType().Name + " " + unitId + " destroyed");
+        }
+    }
+
+    public class InterstitialAd : AdBase
+    {
+        public InterstitialAd(string adUnitId) : base(adUnitId)
+        {
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (loaded)
+            {
+                ShowFullScreen("interstitial");
+            }
+        }
+    }
+
+    public class BannerView : AdBase
+    {
+        readonly AdSize size;
+        readonly AdPosition position;
+
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId)
+        {
+            size = adSize;
+            position = adPosition;
+        }
+
+        public void Show()
+        {
+            Debug.Log("AdMob: banner " + unitId + " " + size + " shown at " + position);
+        }
+    }
+
+    public class NativeExpressAdView : AdBase
+    {
+        readonly AdSize size;
+        readonly AdPosition position;
+
+        public NativeExpressAdView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId)
+        {
+            size = adSize;
+            position = adPosition;
+        }
+
+        public void Show()
+        {
+            Debug.Log("AdMob: native ad " + unitId + " " + size + " shown at " + position);
+        }
+    }
+}
