@@ -111,17 +111,17 @@ public class LeaderboardsManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         loadingText.SetActive(false);
 
-        // i starts at minResOffset rather than 0, so it counts from the page start; with page 1
-        // and 12 per page, i runs 12, 13, ... across the list.
-        int i = minResOffset;
+        // i counts every entry from 0, so with page 1 and 12 per page the rows drawn are entries
+        // 12 to 23.
+        int i = 0;
         int yh = 0;
         foreach (string score in leaderboardTestData)
         {
             if (i >= minResOffset && i < maxResOffset)
             {
 
-                // yh counts every entry looped over, so each row lands heightOffset lower than the
-                // one before; with 50, the third row sits 100 below originalY.
+                // yh counts the rows drawn on this page, so each row lands heightOffset lower than
+                // the one before; with 50, the third row sits 100 below originalY.
                 Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (yh * heightOffset), rowScoreTemplate.transform.localPosition.z);
 
                 GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation) as GameObject;
@@ -138,9 +138,9 @@ public class LeaderboardsManager : MonoBehaviour
                 newRow.transform.GetChild(2).GetComponent<Text>().text = score;
 
                 newRow.SetActive(true);
+                yh++;
             }
             i++;
-            yh++;
         }
     }
 
@@ -192,7 +192,7 @@ public class LeaderboardsManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         loadingText.SetActive(false);
 
-        int i = minResOffset;
+        int i = 0;
         int yh = 0;
         foreach (GPGScore score in leaderboardData)
         {
@@ -212,9 +212,9 @@ public class LeaderboardsManager : MonoBehaviour
                 newRow.transform.GetChild(2).GetComponent<Text>().text = score.formattedScore;
 
                 newRow.SetActive(true);
+                yh++;
             }
             i++;
-            yh++;
         }
     }
 

@@ -109,11 +109,11 @@ public class PowerUpVoxel : MonoBehaviour {
                 if (giveHealth)
                 {
                     //Send repair up message
-                    SimulatorManager.I.gameObject.SendMessage("RepairPowerUp", base.gameObject, SendMessageOptions.DontRequireReceiver);
+                    SimulatorManager.I.gameObject.SendMessage("UpdatePlayerHealth", base.gameObject, SendMessageOptions.DontRequireReceiver);
 
                     if (col.transform.root.gameObject.layer == LayerMask.NameToLayer("ThePlayer"))
                     {
-                        AchievementsManager.Instance.HandleAchievement("Bomb");
+                        AchievementsManager.Instance.HandleAchievement("Health");
                     }
 
                     SoundEffects (MenuHandlerGameplay.Instance.coinsSFX);
@@ -122,7 +122,7 @@ public class PowerUpVoxel : MonoBehaviour {
                 if (giveBoost)
                 {
                 //Send boost up message
-                SimulatorManager.I.gameObject.SendMessage("BoostPowerUp", base.gameObject, SendMessageOptions.DontRequireReceiver);
+                SimulatorManager.I.gameObject.SendMessage("UpdatePlayerBoost", base.gameObject, SendMessageOptions.DontRequireReceiver);
                     SoundEffects (MenuHandlerGameplay.Instance.batterySFX);
                 }
 

@@ -66,6 +66,12 @@ public class VoxelArenaManager : MonoBehaviour {
             isItTank = true;
         }
 
+        int prefsSpawnDelay = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");
+        if (prefsSpawnDelay > 0)
+        {
+            spawnDelay = prefsSpawnDelay;
+        }
+
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "TankRunMode"))
         {
             scoreLabel.text = "Cash Collected: $0";
@@ -88,9 +94,6 @@ public class VoxelArenaManager : MonoBehaviour {
         StartCoroutine(PreparePlayerValues());
         
 
-        // Pooling runs before maxOpponents and spawnDelay are read from prefs. The InvokeRepeating
-        // period is set inside PoolAllCars, so it uses the inspector spawnDelay, not the prefs
-        // value.
         PoolAllCars();
         currentWave = 1;
 
@@ -115,12 +118,6 @@ public class VoxelArenaManager : MonoBehaviour {
         {
             maxOpponents = 2;
         }
-
-        int prefsSpawnDelay = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");
-        if (prefsSpawnDelay > 0)
-        {
-            spawnDelay = prefsSpawnDelay;
-        }
         
 
 		int warModeIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "WarMode");
@@ -133,8 +130,7 @@ public class VoxelArenaManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Spawns at most one tank, after spawnDelay. The int upper bound is exclusive, so the last
-    /// spawn point is never chosen.
+    /// Spawns at most one tank, after spawnDelay, at any of the spawn points.
     /// </summary>
     IEnumerator SpawnTankDelayed()
     {
@@ -143,7 +139,7 @@ public class VoxelArenaManager : MonoBehaviour {
             yield return new WaitForSeconds(spawnDelay);
 
             int spawnedCarIndex = UnityEngine.Random.Range(0, maxOpponents);
-            int spawnPositionIndex = UnityEngine.Random.Range(0, spawnPositionsParent.childCount - 1);
+            int spawnPositionIndex = UnityEngine.Random.Range(0, spawnPositionsParent.childCount);
             GameObject opponentTank = Instantiate(VehicleList.Instance.aiTankEnemy, spawnPositions[spawnPositionIndex].position, spawnPositions[spawnPositionIndex].rotation);
 			
 		}
@@ -290,7 +286,7 @@ public class VoxelArenaManager : MonoBehaviour {
     {
 
         //Get Spawn Point Random
-        int r = UnityEngine.Random.Range(0, spawnPositionsParent.childCount - 1);
+        int r = UnityEngine.Random.Range(0, spawnPositionsParent.childCount);
 		g.transform.position = spawnPositions [r].position;
 		g.transform.rotation = spawnPositions [r].rotation;
         // A car recycled after death was made kinematic, so physics must be turned back on before
@@ -420,18 +416,18 @@ public class VoxelArenaManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Converts chunk damage to score. This is integer division before CeilToInt, so it truncates:
-	/// 45 chunks give 11 normally or 5 in special mode. War mode then halves and rounds up, so 11
-	/// becomes 6. Tank run ignores damage.
+	/// Converts chunk damage to score, rounding each division up: 45 chunks give 12 normally or 6
+	/// in special mode. War mode then halves and rounds up, so 12 becomes 6. Tank run ignores
+	/// damage.
 	/// </summary>
 	public void UpdateScore(int amount)
     { 
         if (!isTankRun)
         {
 			if (isItSpecial == "Yes") {
-				amount = Mathf.CeilToInt (amount/8);
+				amount = Mathf.CeilToInt (amount/8f);
 			} else {
-				amount = Mathf.CeilToInt (amount/4);
+				amount = Mathf.CeilToInt (amount/4f);
 			}
 
 			if (isItWar) {

@@ -291,12 +291,15 @@ public class VoxelDamageManager : MonoBehaviour {
 
 		}
 
-        // This can start the game-over coroutine again on every further hit; GameOverPlayerDied
-        // checks isDead first.
         if (destroyedChunks >= totalHP && isPlayer)
         {
-			StartCoroutine (GameOverByPlayerDeath());
+			GameOverPlayerDied();
 
+        }
+
+        if (destroyedChunks >= totalHP && !isPlayer && !isDead)
+        {
+			AIisDead();
         }
 
         if (destroyedChunks > (totalHP / 2))
