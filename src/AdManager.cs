@@ -128,10 +128,12 @@ public class AdManager : ALRORIOSingleton<AdManager> {
     }
 
     public void RequestRewardedVideo() {
+        amh.RequestRewardBasedVideo(iosRewardedId, androidRewardedId);
     }
 
     public void ShowRewardedVideo()
     {
+        amh.ShowRewardBasedVideo();
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ public class AdManagerHelper : MonoBehaviour {
     private InterstitialAd interstitial;
     private NativeExpressAdView nativeExpressAdView;
     private BannerView bannerView;
+    private RewardBasedVideoAd rewardBasedVideo;
 
     /// <summary>
     /// Only the interstitial load handler sets this to true, and nothing in this class sets it back
@@ -88,10 +89,30 @@ public class AdManagerHelper : MonoBehaviour {
 
     public void RequestRewardBasedVideo(string ios,string android)
     {
+        string adUnitId = android;
+        // The rewarded video ad is one object for the whole app, so its handlers are attached on
+        // the first request only; each request then loads the next video.
+        if (this.rewardBasedVideo == null)
+        {
+            this.rewardBasedVideo = RewardBasedVideoAd.Instance;
+            this.rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
+            this.rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
+            this.rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+            this.rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
+        }
+
+        // Create an empty ad request.
+        AdRequest request = new AdRequest.Builder().Build();
+        // Load the rewarded video ad with the request.
+        this.rewardBasedVideo.LoadAd(request, adUnitId);
     }
 
     public void ShowRewardBasedVideo()
     {
+        if (this.rewardBasedVideo != null && this.rewardBasedVideo.IsLoaded())
+        {
+            this.rewardBasedVideo.Show();
+        }
     }
 
     public void ShowInterstitial()
@@ -166,6 +187,33 @@ public class AdManagerHelper : MonoBehaviour {
         print("HandleAdLeftApplication event received");
     }
 
+
+    //rewarded video event handlers
+    public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
+    {
+        print("HandleRewardBasedVideoLoaded event received");
+        ALRORIOSingleton<AdManager>.I.isRewardedReady = true;
+    }
+
+    public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
+    {
+        print("HandleRewardBasedVideoFailedToLoad event received with message: "
+                            + args.Message);
+    }
+
+    public void HandleRewardBasedVideoRewarded(object sender, Reward args)
+    {
+        // The coins granted are RewardsHandler's own amount, as on the Unity Ads path.
+        print("HandleRewardBasedVideoRewarded event received for " + args.Amount + " " + args.Type);
+        RewardsHandler.Instance.TriggerReward();
+    }
+
+    public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
+    {
+        // A shown video is used up; the next request loads another.
+        print("HandleRewardBasedVideoClosed event received");
+        ALRORIOSingleton<AdManager>.I.isRewardedReady = false;
+    }
 
     //banner event handlers
 

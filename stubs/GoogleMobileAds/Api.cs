@@ -55,7 +55,7 @@ namespace GoogleMobileAds.Api
     /// <summary>What the ad types share: a load that completes on the next frame, and Destroy.</summary>
     public abstract class AdBase
     {
-        protected readonly string unitId;
+        protected string unitId;
         protected bool loaded, destroyed;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -81,12 +81,19 @@ namespace GoogleMobileAds.Api
             });
         }
 
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
         /// <summary>A full-screen ad opens, then closes when the player returns.</summary>
-        protected void ShowFullScreen(string what)
+        protected void ShowFullScreen(string what, Action watched = null)
         {
             Debug.Log("AdMob: " + what + " " + unitId + " shown");
             if (OnAdOpening != null)
                 OnAdOpening(this, EventArgs.Empty);
+            if (watched != null)
+                watched();
             if (OnAdClosed != null)
                 OnAdClosed(this, EventArgs.Empty);
         }
@@ -103,11 +110,6 @@ namespace GoogleMobileAds.Api
     {
         public InterstitialAd(string adUnitId) : base(adUnitId)
         {
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
         }
 
         public void Show()
@@ -152,6 +154,54 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             Debug.Log("AdMob: native ad " + unitId + " " + size + " shown at " + position);
+        }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    /// <summary>The app's one rewarded video: shown once per load, rewarding the player who watched
+    /// it to the end.</summary>
+    public class RewardBasedVideoAd : AdBase
+    {
+        static RewardBasedVideoAd instance;
+
+        public event EventHandler<Reward> OnAdRewarded;
+
+        RewardBasedVideoAd() : base(null)
+        {
+        }
+
+        public static RewardBasedVideoAd Instance
+        {
+            get { return instance ?? (instance = new RewardBasedVideoAd()); }
+        }
+
+        internal static void Reset()
+        {
+            instance = null;
+        }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            unitId = adUnitId;
+            LoadAd(request);
+        }
+
+        public void Show()
+        {
+            if (loaded)
+            {
+                loaded = false;
+                ShowFullScreen("rewarded video", () =>
+                {
+                    if (OnAdRewarded != null)
+                        OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                });
+            }
         }
     }
 }

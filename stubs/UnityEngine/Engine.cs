@@ -82,6 +82,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Advertisements.Advertisement.nextResult = Advertisements.ShowResult.Finished;
             Prime31.PlayGameServices.Reset();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
         }
 
         /// <summary>Runs an SDK answer at the start of the next frame, on the main thread.</summary>
