@@ -18,6 +18,13 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> Layers = new Dictionary<string, int>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
+
+        /// <summary>The scene's objects, live ones first (prefabs are not in the scene).</summary>
+        public static IEnumerable<GameObject> Objects
+        {
+            get { return objects.Where(g => !g.prefab).OrderBy(g => !g.alive).ToArray(); }
+        }
+
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
