@@ -15,7 +15,7 @@ public class AdTests : SceneTest
         Engine.Run(0f);
         ads.DisplayBanner();
         ads.DisplayBanner();
-        Assert.Equal(1, Count("banner YOUR_BANNER_AD_UNIT_ID 300x250 shown"));
+        Assert.Equal(1, Count("BannerView YOUR_BANNER_AD_UNIT_ID 300x250 shown"));
         ads.HideBanner();
         Assert.False(ads.bannerShown);
         Assert.Contains("BannerView YOUR_BANNER_AD_UNIT_ID destroyed", Log);

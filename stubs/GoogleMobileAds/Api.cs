@@ -121,14 +121,13 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class BannerView : AdBase
+    /// <summary>An ad that stays on screen at a size and position: Show prints it.</summary>
+    public abstract class AdView : AdBase
     {
         readonly AdSize size;
         readonly AdPosition position;
 
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
-
-        public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId)
+        protected AdView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId)
         {
             size = adSize;
             position = adPosition;
@@ -136,24 +135,23 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            Debug.Log("AdMob: banner " + unitId + " " + size + " shown at " + position);
+            Debug.Log("AdMob: " + GetType().Name + " " + unitId + " " + size + " shown at " + position);
         }
     }
 
-    public class NativeExpressAdView : AdBase
+    public class BannerView : AdView
     {
-        readonly AdSize size;
-        readonly AdPosition position;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public NativeExpressAdView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId)
+        public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId, adSize, adPosition)
         {
-            size = adSize;
-            position = adPosition;
         }
+    }
 
-        public void Show()
+    public class NativeExpressAdView : AdView
+    {
+        public NativeExpressAdView(string adUnitId, AdSize adSize, AdPosition adPosition) : base(adUnitId, adSize, adPosition)
         {
-            Debug.Log("AdMob: native ad " + unitId + " " + size + " shown at " + position);
         }
     }
 
