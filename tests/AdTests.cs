@@ -58,13 +58,10 @@ public class AdTests : SceneTest
         {
             Restart();
             Prefix();
-            GameObject go = Off("AdManager", null, typeof(AdManager), typeof(AdManagerHelper));
-            AdManager ads = go.GetComponent<AdManager>();
-            ads.amh = go.GetComponent<AdManagerHelper>();
+            AdManager ads = Ads();
             ads.isExternal = true;
             ads.configUrl = url;
             ads.isUnityEnabled = ads.isAdmobEnabled = false;
-            go.SetActive(true);
             Engine.Run(0.1f);
             Assert.Equal(url.Contains("47392"), ads.isUnityEnabled);
             Assert.True(ads.isAdmobEnabled);

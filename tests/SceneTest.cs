@@ -68,11 +68,6 @@ public abstract class SceneTest : IDisposable
         GameObject go = new GameObject(name);
         go.SetActive(false);
         go.transform.parent = parent == null ? null : parent.transform;
-        return Make(go, components);
-    }
-
-    static GameObject Make(GameObject go, Type[] components)
-    {
         foreach (Type t in components)
         {
             go.AddComponent(t);
