@@ -212,16 +212,8 @@ public class RewardsHandler : MonoBehaviour {
 
     public Int32 CalcTimeDiff(DateTime now, DateTime before)
     {
-        // Months are counted as 30 days and years as 365, so the result is only an estimate; for
-        // example, Jan 31 to Feb 1 gives 1*30d - 30d = 1 day.
-        int years = (now.Year - before.Year) * 60 * 60 * 24 * 365;
-        int months = (now.Month - before.Month) * 60 * 60 * 24 * 30;
-        int days = (now.Day - before.Day) * 60 * 60 * 24;
-        int hours = (now.Hour - before.Hour) * 60 * 60;
-        int minutes = (now.Minute - before.Minute) * 60;
-        int seconds = (now.Second - before.Second);
-        int total = years + months + days + hours + minutes + seconds;
-        return total;
+        // The whole seconds from before to now.
+        return (Int32)(now - before).TotalSeconds;
     }
 
     public void LoadStartWatchView(GameObject lastView)

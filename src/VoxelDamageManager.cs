@@ -103,6 +103,7 @@ public class VoxelDamageManager : MonoBehaviour {
         }
 
         isCollided = true;
+        StartCoroutine(ReEnableCollision());
 
 		if (col.transform.root.GetComponent<Rigidbody>() && isSuperBounceOn) {   //Null check for touching the floors or maybe different reason
 
@@ -141,7 +142,6 @@ public class VoxelDamageManager : MonoBehaviour {
 
         // The exploder sits at the contact point, lifted by 0.25.
         exploder.Explode(new Vector3(0, 3, 0));
-        StartCoroutine(ReEnableCollision());
     }
 
     IEnumerator ReEnableCollision()

@@ -218,7 +218,7 @@ public class ArenaTests : SceneTest
     }
 
     [Fact]
-    public void CollisionsMoveTheExploderCountSpeedAndSkipTheFloor()
+    public void CollisionsMoveTheExploderCountSpeedAndSkipTheFloorUntilTheNextContact()
     {
         PlayerPrefs.SetInt("t__superBounceMode", 1);
         Arena();
@@ -238,6 +238,11 @@ public class ArenaTests : SceneTest
         floor.transform.position = new Vector3(9f, 0f, 9f);
         player.SendMessage("OnCollisionEnter", new Collision(floor, floor.transform.position));
         Assert.Equal(3f, Exploder(player).transform.position.x);
+
+        Engine.Run(0.1f);
+        other.transform.position = new Vector3(6f, 1f, 2f);
+        player.SendMessage("OnCollisionEnter", new Collision(other, other.transform.position));
+        Assert.Equal(6f, Exploder(player).transform.position.x);
     }
 
     [Fact]

@@ -90,8 +90,8 @@ public class RewardTests : SceneTest
     {
         Prefix();
         RewardsHandler handler = Rewards();
-        DateTime t = new DateTime(2026, 1, 15, 20, 59, 58);
-        Assert.Equal("15.1.2026.20.59.58", handler.SetPrefString(t));
+        DateTime t = new DateTime(2026, 1, 31, 23, 59, 58);
+        Assert.Equal("31.1.2026.23.59.58", handler.SetPrefString(t));
         handler.writePrefString(handler.SetPrefString(t));
         Assert.Equal(t, handler.GetPrefString());
         Assert.Equal(10800, handler.CalcTimeDiff(t.AddHours(3), t));
