@@ -107,12 +107,18 @@ static class Scenes
         return prefab;
     }
 
-    /// <summary>What both scenes hold: the saved-key prefix, the ad manager and the achievements.</summary>
+    /// <summary>What both scenes hold: the saved-key prefix, the ad manager, the leaderboards and the
+    /// achievements.</summary>
     static AchievementsManager Common(out VehicleList vehicles)
     {
         Add<StaticManager>("StaticManager", null).adManager = AdManagerPrefab();
         vehicles = Add<VehicleList>("VehicleList", null);
         vehicles.prefsPrefix = Prefix;
+        LeaderboardManager boards = Add<LeaderboardManager>("LeaderboardManager", null);
+        boards.leaderboardArena = "arena";
+        boards.leaderboardTank = "tank";
+        boards.leaderboardWar = "war";
+        boards.leaderboardRun = "run";
         AchievementsManager achievements = Add<AchievementsManager>("AchievementsManager", null);
         foreach (Achievement.aType type in Enum.GetValues(typeof(Achievement.aType)))
         {
@@ -140,11 +146,6 @@ static class Scenes
         Add<AnalyticsManager>("AnalyticsManager", null);
         Add<GPGSActions>("GPGSActions", null);
         Add<Showroom>("Showroom", null);
-        LeaderboardManager boards = Add<LeaderboardManager>("LeaderboardManager", null);
-        boards.leaderboardArena = "arena";
-        boards.leaderboardTank = "tank";
-        boards.leaderboardWar = "war";
-        boards.leaderboardRun = "run";
 
         AchievementManager tiers = Add<AchievementManager>("AchievementManager", null);
         tiers.earnScoreData = new[] { 25000, 50000, 100000 };

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game mode chosen in the showroom.
+/// The game mode, taken at Start from the saved values that the arena reads.
 /// </summary>
 public class Showroom : MonoBehaviour
 {
@@ -10,6 +10,14 @@ public class Showroom : MonoBehaviour
     public bool tankMode;
     public bool warMode;
     public bool tankRunMode;
+
+    void Start()
+    {
+        string prefix = VehicleList.Instance.getPrefsPrefix();
+        tankMode = PlayerPrefs.GetString(prefix + "isSpecial") == "Yes";
+        warMode = PlayerPrefs.GetInt(prefix + "WarMode") == 1;
+        tankRunMode = PlayerPrefs.HasKey(prefix + "TankRunMode");
+    }
 
     public static Showroom Instance
     {

@@ -39,6 +39,7 @@ public class ArenaTests : SceneTest
         body.layer = 10;
         car.SetActive(true);
         Add<GameManager>("GameManager").playerObject = car;
+        Add<LeaderboardManager>("LeaderboardManager");
 
         GameObject sim = Off("SimulatorManager", null, typeof(SimulatorManager), typeof(VoxelArenaManager), typeof(PowerUpManagerVoxel));
         arena = sim.GetComponent<VoxelArenaManager>();
@@ -165,9 +166,13 @@ public class ArenaTests : SceneTest
     }
 
     [Fact]
-    public void PlayerDeathEndsTheGameOnce()
+    public void PlayerDeathEndsTheGameOnceAndBanksTheCashOnTheModesBoard()
     {
+        PlayerPrefs.SetInt("t_WarMode", 1);
+        PlayerPrefs.SetInt("t_PlayerCoins", 20);
         Arena();
+        Prime31.PlayGameServices.authenticate();
+        arena.UpdateScore(40);
         player.UpdateChunks(1000, Exploder(player));
         Assert.Equal("Player crushed!", arena.redTextLabel.GetComponent<Text>().text);
         Engine.Run(1f);
@@ -176,6 +181,10 @@ public class ArenaTests : SceneTest
         Assert.False(GameManager.I.inGame);
         Assert.Equal(1, Count("Game over: Fail"));
         Assert.True(AdManager.I.bannerShown);
+        Assert.Equal(25, Saved("PlayerCoins"));
+        Assert.Equal(5, Value(Achievement.aType.TotalCash));
+        LeaderboardManager.Instance.ShowLeaderboardWar();
+        Assert.Contains("Leaderboard YOUR_WAR_LEADERBOARD_ID:" + System.Environment.NewLine + "  1. You 5", Log);
     }
 
     PowerUpVoxel Pickup(string name)

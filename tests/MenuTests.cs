@@ -63,21 +63,30 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void ModePicksTheBoardShownAndScoresGoToTheirBoard()
+    public void SavedModePicksTheBoardShownWithTankFirstThenWarThenRun()
     {
-        Showroom showroom = Add<Showroom>("Showroom");
+        Prefix();
         LeaderboardManager boards = Add<LeaderboardManager>("LeaderboardManager");
-        boards.leaderboardArena = "arena";
-        boards.leaderboardTank = "tank";
-        Engine.Run(0f);
+        boards.leaderboardRun = "run";
+        void Show()
+        {
+            if (Showroom.Instance != null)
+                Object.Destroy(Showroom.Instance.gameObject);
+            Add<Showroom>("Showroom");
+            Engine.Run(0f);
+            boards.ShowLeaderboards();
+        }
+        Show();
         Assert.True(PlayGameServices.isSignedIn());
+        PlayerPrefs.SetInt("t_TankRunMode", 0);
+        Show();
+        PlayerPrefs.SetInt("t_WarMode", 1);
+        Show();
+        PlayerPrefs.SetString("t_isSpecial", "Yes");
+        Show();
 
-        boards.SubmitScoreForTank(300);
-        boards.ShowLeaderboards();
-        showroom.tankMode = true;
-        boards.ShowLeaderboards();
-
-        Assert.Contains("Leaderboard arena:" + System.Environment.NewLine + "Leaderboard tank:" + System.Environment.NewLine + "  1. You 300", Log);
+        string[] shown = Log.Split(System.Environment.NewLine).Where(line => line.StartsWith("Leaderboard ")).ToArray();
+        Assert.Equal(new[] { "Leaderboard YOUR_ARENA_LEADERBOARD_ID:", "Leaderboard run:", "Leaderboard YOUR_WAR_LEADERBOARD_ID:", "Leaderboard YOUR_TANK_LEADERBOARD_ID:" }, shown);
     }
 
     [Fact]
