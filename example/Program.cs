@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// </summary>
 static class Program
 {
-    const string Help = "commands: menu | arena | click NAME[#N] | send NAME METHOD [ARG] | wait SECONDS | touch NAME OTHER | hit CAR CHUNKS ATTACKER | show NAME | pref KEY VALUE | prefs | score BOARD NAME VALUE | quit";
+    const string Help = "commands: menu | arena | click NAME[#N] | send NAME METHOD [ARG] | wait SECONDS | touch NAME OTHER | hit CAR CHUNKS ATTACKER | speed NAME KMH | show NAME | pref KEY VALUE | prefs | score BOARD NAME VALUE | quit";
 
     static void Main(string[] args)
     {
@@ -77,6 +77,9 @@ static class Program
             case "hit":
                 Find(w[1]).GetComponent<VoxelDamageManager>().UpdateChunks(int.Parse(w[2]), Find(w[3]).transform.Find("Exploder").gameObject);
                 break;
+            case "speed":
+                Find(w[1]).GetComponent<EVP.VehicleController>().speed = float.Parse(w[2], CultureInfo.InvariantCulture);
+                break;
             case "show":
                 Show(Find(w[1]).transform, "");
                 break;
@@ -103,15 +106,19 @@ static class Program
     static object Value(string word)
     {
         int number;
+        if (word == "true" || word == "false")
+            return word == "true";
         return int.TryParse(word, out number) ? (object)number : word;
     }
 
-    /// <summary>NAME, or NAME#N for the Nth object of that name; live objects come first.</summary>
+    /// <summary>NAME, or NAME#N for the Nth object of that name; live objects come first. With no
+    /// object of that name, an instance of it, NAME(Clone), is taken.</summary>
     static GameObject Find(string name)
     {
         string[] parts = name.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
-        GameObject go = Engine.Objects.Where(g => g.name == parts[0]).Skip(n - 1).FirstOrDefault();
+        GameObject go = Engine.Objects.Where(g => g.name == parts[0]).Skip(n - 1).FirstOrDefault()
+            ?? Engine.Objects.Where(g => g.name == parts[0] + "(Clone)").Skip(n - 1).FirstOrDefault();
         if (go == null)
         {
             throw new ArgumentException("no object " + name);
@@ -131,13 +138,19 @@ static class Program
     }
 
     /// <summary>A trigger gets OnTriggerEnter with the other's collider; otherwise a collision at
-    /// the other's position.</summary>
+    /// the other's position. There is no contact when either collider is off or the other has none.</summary>
     static void Touch(GameObject go, GameObject other)
     {
         Collider own = go.GetComponent<Collider>();
+        Collider theirs = other.GetComponent<Collider>();
+        if ((own != null && !own.enabled) || theirs == null || !theirs.enabled)
+        {
+            Console.WriteLine("no contact between " + go.name + " and " + other.name);
+            return;
+        }
         if (own != null && own.isTrigger)
         {
-            go.SendMessage("OnTriggerEnter", other.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnTriggerEnter", theirs, SendMessageOptions.DontRequireReceiver);
         }
         else
         {
@@ -153,6 +166,7 @@ static class Program
         Slider slider = go.GetComponent<Slider>();
         Button button = go.GetComponent<Button>();
         Image image = go.GetComponent<Image>();
+        MeshCollider meshCollider = go.GetComponent<MeshCollider>();
         if (text != null)
             line += ": \"" + text.text + "\"";
         if (slider != null)
@@ -161,6 +175,8 @@ static class Program
             line += button.interactable ? " [button]" : " [button, disabled]";
         if (image != null && image.sprite != null)
             line += " [" + image.sprite.name + "]";
+        if (meshCollider != null && meshCollider.sharedMesh != null)
+            line += " [mesh " + meshCollider.sharedMesh.name + "]";
         Console.WriteLine(line);
         foreach (Transform child in t)
         {

@@ -191,6 +191,12 @@ static class Scenes
         Button("LeaderboardsButton", main, () => menus.EnableMenu(leaderboardsMenu));
         Button("AchievementsButton", main, () => menus.EnableMenu(achievementsMenu));
         Button("BannerButton", main, () => AdManager.I.DisplayBanner());
+        Button("NativeButton", main, () =>
+        {
+            AdManager ads = AdManager.I;
+            ads.amh.RequestNativeExpressAdView(ads.iosNativeUnitId, ads.androidNativeUnitId, ads.nativeDpWidth, ads.nativeDpHeight);
+            ads.amh.ShowNative();
+        });
         Button("HideBannerButton", main, () => AdManager.I.HideBanner());
         Button("InterstitialButton", main, () => AdManager.I.DisplayInterstitial());
 

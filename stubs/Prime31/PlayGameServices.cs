@@ -1,6 +1,6 @@
 // Stand-in for the Prime31 Play Games plugin (sign-in and leaderboards), a sign-in service: it keeps
-// boards in memory, signs the local player in on authenticate, and answers through GPGManager's
-// events at once.
+// boards in memory, signs the local player in on authenticate (declined when the environment
+// variable PLAY_GAMES_SIGN_IN is 0), and answers through GPGManager's events at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,6 +72,11 @@ namespace Prime31
 
         public static void authenticate()
         {
+            if (Environment.GetEnvironmentVariable("PLAY_GAMES_SIGN_IN") == "0")
+            {
+                GPGManager.Raise("authenticationFailedEvent", "sign-in declined");
+                return;
+            }
             signedIn = true;
             GPGManager.Raise("authenticationSucceededEvent", LocalPlayer);
         }
