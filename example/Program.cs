@@ -117,8 +117,8 @@ static class Program
     {
         string[] parts = name.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
-        GameObject go = Engine.Objects.Where(g => g.name == parts[0]).Skip(n - 1).FirstOrDefault()
-            ?? Engine.Objects.Where(g => g.name == parts[0] + "(Clone)").Skip(n - 1).FirstOrDefault();
+        string wanted = Engine.Objects.Any(g => g.name == parts[0]) ? parts[0] : parts[0] + "(Clone)";
+        GameObject go = Engine.Objects.Where(g => g.name == wanted).Skip(n - 1).FirstOrDefault();
         if (go == null)
         {
             throw new ArgumentException("no object " + name);
