@@ -106,6 +106,7 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>A full-screen ad, shown once per load.</summary>
     public class InterstitialAd : AdBase
     {
         public InterstitialAd(string adUnitId) : base(adUnitId)
@@ -116,6 +117,7 @@ namespace GoogleMobileAds.Api
         {
             if (loaded)
             {
+                loaded = false;
                 ShowFullScreen("interstitial");
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop. Not Unity API: the host (example/) and the tests
-// drive the scripts through it. It keeps the scene's objects, calls Awake, OnEnable, Start, Update
-// and OnDisable as Unity would, runs coroutines and invokes, and applies delayed destroys.
+// drive the scripts through it. It keeps the scene's objects, calls Awake, OnEnable, Start, Update,
+// OnDisable and OnDestroy as Unity would, runs coroutines and invokes, and applies delayed destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -285,7 +285,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys go and its children now: OnDisable first, then they count as null.</summary>
+        /// <summary>Destroys go and its children now: OnDisable, then OnDestroy, then they count as null.</summary>
         internal static void Kill(GameObject go)
         {
             if (go.destroyed)
@@ -296,6 +296,10 @@ namespace UnityEngine
             Collect(go, tree);
             tree.ForEach(g => g.dying = true);
             Refresh(go);
+            foreach (MonoBehaviour mb in tree.SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(mb => mb.awoken).ToArray())
+            {
+                Call(mb, "OnDestroy");
+            }
             if (go.transform.parentT != null)
             {
                 go.transform.parentT.children.Remove(go.transform);

@@ -87,6 +87,11 @@ namespace UnityEngine
         {
             return (int)Math.Ceiling(f);
         }
+
+        public static int Min(int a, int b)
+        {
+            return Math.Min(a, b);
+        }
     }
 
     public static class Random

@@ -295,6 +295,11 @@ namespace UnityEngine
             }
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.ForEach(c => c.done |= c.owner == (object)this);
+        }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
