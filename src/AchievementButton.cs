@@ -37,9 +37,9 @@ public class AchievementButton : MonoBehaviour {
             myButton.onClick.AddListener(delegate { UnlockCurrentAchievement(); });
         }
 
-        // This check decides the final state. With a value of 3 against a target of 10, the button
-        // is disabled even if the check above enabled it.
-        if (achievement.currentValue >= achievement.levels[achievement.currentLevel])
+        // This check decides the final state. With a value of 3 against a target of 10, or with the
+        // last level already claimed, the button is disabled even if the check above enabled it.
+        if (achievement.currentValue >= achievement.levels[achievement.currentLevel] && achievement.lastClaimedLevel <= achievement.currentLevel)
         {
             myButton.interactable = true;
             myButton.onClick.RemoveAllListeners();
@@ -71,7 +71,7 @@ public class AchievementButton : MonoBehaviour {
             myButton.onClick.AddListener(delegate { UnlockCurrentAchievement(); });
         }
 
-        if (achievement.currentValue >= achievement.levels[achievement.currentLevel])
+        if (achievement.currentValue >= achievement.levels[achievement.currentLevel] && achievement.lastClaimedLevel <= achievement.currentLevel)
         {
             myButton.interactable = true;
             myButton.onClick.RemoveAllListeners();

@@ -81,6 +81,7 @@ public class AchievementManager : ALRORIOSingleton <AchievementManager>
         earnScoreDataIndex = getEarnScorePrefDataIndex();
         collectCoinsDataIndex = getCollectCoinsPrefDataIndex();
         passRingsDataIndex = getPassRingsPrefDataIndex();
+        crashesDataIndex = PlayerPrefs.GetInt(crashesPrefIndex());
     }
 
     void Update()

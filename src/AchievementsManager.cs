@@ -106,8 +106,9 @@ public class AchievementsManager : MonoBehaviour{
     {
         foreach (Achievement achievement in achievements)
         {
-            // A missing key reads as 0, so a new player starts at level 0 with value 0.
-            achievement.currentLevel = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "achievement_" + achievement.id, 0);
+            // A missing key reads as 0, so a new player starts at level 0 with value 0. Once the
+            // last level is claimed, the stored level is one past it; the last level stays shown.
+            achievement.currentLevel = Mathf.Min(PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "achievement_" + achievement.id, 0), achievement.levels.Count - 1);
             achievement.currentValue = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "achievementValue_" + achievement.id, 0);
             achievement.lastClaimedLevel = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "lastClaimedLevel_" + achievement.id, 0);
 

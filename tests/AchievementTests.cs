@@ -63,6 +63,13 @@ public class AchievementTests : SceneTest
         Assert.Equal(new[] { "200", "2 / 5" }, new[] { panel.prizeLabel.text, panel.progressLabel.text });
         Assert.False(button.interactable);
         Assert.False(manager.notif.activeSelf);
+
+        manager.IncreaseAchievementValue(Achievement.aType.KillsArena, 8);
+        button.onClick.Invoke();
+        button.onClick.Invoke();
+        Assert.Equal(600, Saved("PlayerCoins"));
+        Assert.Equal(new[] { "300", "10 / 10" }, new[] { panel.prizeLabel.text, panel.progressLabel.text });
+        Assert.False(button.interactable);
     }
 
     [Fact]
@@ -70,13 +77,17 @@ public class AchievementTests : SceneTest
     {
         CultureInfo.CurrentCulture = new CultureInfo("en-US");
         PlayerPrefs.SetInt(AchievementManager.earnScorePrefIndex(), 1);
-        Add<AchievementManager>("AchievementManager").earnScoreData = new[] { 25000, 50000 };
-        Image[] badges = new Image[2];
-        Text[] texts = new Text[2];
-        for (int i = 0; i < 2; i++)
+        PlayerPrefs.SetInt(AchievementManager.crashesPrefIndex(), 1);
+        AchievementManager tiers = Add<AchievementManager>("AchievementManager");
+        tiers.earnScoreData = new[] { 25000, 50000 };
+        tiers.crashesData = new[] { 5 };
+        Image[] badges = new Image[3];
+        Text[] texts = new Text[3];
+        for (int i = 0; i < 3; i++)
         {
             GameObject tier = Off("Tier", null, typeof(AchievementUI));
-            tier.GetComponent<AchievementUI>().achievementIndex = i;
+            tier.GetComponent<AchievementUI>().achievementIndex = i % 2;
+            tier.GetComponent<AchievementUI>().selectedAchievement = i < 2 ? AchievementUI.Achievement.Score : AchievementUI.Achievement.Crashes;
             texts[i] = Add<Text>("Text", tier);
             badges[i] = Make("Badge", tier, typeof(Image), typeof(AchievementUnlockedBG)).GetComponent<Image>();
             badges[i].sprite = new Sprite { name = "off" };
@@ -87,7 +98,7 @@ public class AchievementTests : SceneTest
 
         Assert.Equal("Earn Score: 25,000", texts[0].text);
         Assert.Equal("Earn Score: 50,000", texts[1].text);
-        Assert.Equal(new[] { "on", "off" }, new[] { badges[0].sprite.name, badges[1].sprite.name });
+        Assert.Equal(new[] { "on", "off", "on" }, new[] { badges[0].sprite.name, badges[1].sprite.name, badges[2].sprite.name });
     }
 
     [Fact]
