@@ -62,7 +62,7 @@ public class AdManager : ALRORIOSingleton<AdManager> {
         
         InitAds();
         // Scenes above build index 1 expect MenuHandlerGameplay to exist. Its cross promos are
-        // collected once here.
+        // collected here, and again on each toggle, since this manager outlives the scene.
         if (SceneManager.GetActiveScene().buildIndex > 1)
             foreach (var cp in MenuHandlerGameplay.Instance.CrossPromos)
                 jcpl.Add(cp);
@@ -74,6 +74,7 @@ public class AdManager : ALRORIOSingleton<AdManager> {
     public void ToggleCrossPromoNative(bool state) {
         if (SceneManager.GetActiveScene().buildIndex > 1)
         {
+            jcpl = new List<JSON_CrossPromo>(MenuHandlerGameplay.Instance.CrossPromos);
             foreach (var crosspromo in jcpl)
                 crosspromo.gameObject.SetActive(state);
            
@@ -123,7 +124,7 @@ public class AdManager : ALRORIOSingleton<AdManager> {
         }
         else
         { 
-            CloseGameStartLoading(true);
+            CloseGameStartLoading();
         }
     }
 

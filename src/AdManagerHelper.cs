@@ -14,8 +14,8 @@ public class AdManagerHelper : MonoBehaviour {
     private RewardBasedVideoAd rewardBasedVideo;
 
     /// <summary>
-    /// Only the interstitial load handler sets this to true, and nothing in this class sets it back
-    /// to false.
+    /// The interstitial load handler sets this to true; the close handler sets it back to false and
+    /// requests the next one.
     /// </summary>
     public bool isInterstitialReady = false;
 
@@ -31,7 +31,7 @@ public class AdManagerHelper : MonoBehaviour {
     public void  RequestBanner()
     {
         {
-            string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
+            string adUnitId = ALRORIOSingleton<AdManager>.I.androidBannerUnitId;
 
             // The old banner is destroyed before the field is overwritten, so repeated requests
             // leave a single banner view in play.
@@ -63,7 +63,7 @@ public class AdManagerHelper : MonoBehaviour {
 
     public void RequestInterstitial()
     {
-        string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+        string adUnitId = ALRORIOSingleton<AdManager>.I.androidInterstitialUnitId;
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);
         // Create an empty ad request.
@@ -78,6 +78,11 @@ public class AdManagerHelper : MonoBehaviour {
     public void RequestNativeExpressAdView(string ios,string android,int sizeX,int sizeY)
     {
         string adUnitId = android;
+        // As with the banner, the old view is destroyed before the field is overwritten.
+        if (this.nativeExpressAdView != null)
+        {
+            this.nativeExpressAdView.Destroy();
+        }
         // The view is sizeX by sizeY at the bottom and is loaded from the android unit id.
         this.nativeExpressAdView = new NativeExpressAdView(adUnitId, new AdSize(sizeX, sizeY), AdPosition.Bottom);
 
@@ -161,7 +166,8 @@ public class AdManagerHelper : MonoBehaviour {
     //interstitial event handlers
     public void HandleOnAdLoaded(object sender, EventArgs args)
     {
-        // This is the only interstitial handler with a side effect; the others just log.
+        // This and the close handler are the interstitial handlers with a side effect; the others
+        // just log.
         print("HandleAdLoaded event received");
         isInterstitialReady = true;
     }
@@ -180,6 +186,9 @@ public class AdManagerHelper : MonoBehaviour {
     public void HandleOnAdClosed(object sender, EventArgs args)
     {
         print("HandleAdClosed event received");
+        // A shown interstitial is used up; the next one is loaded in its place.
+        isInterstitialReady = false;
+        RequestInterstitial();
     }
 
     public void HandleOnAdLeftApplication(object sender, EventArgs args)

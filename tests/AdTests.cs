@@ -8,23 +8,31 @@ using Xunit;
 public class AdTests : SceneTest
 {
     [Fact]
-    public void BannerOnceThenHiddenAndInterstitialOnceLoaded()
+    public void BannerOnceThenHiddenNativeReplacedAndInterstitialOnceLoadedFromTheSetUnits()
     {
         Prefix();
         AdManager ads = Ads();
+        ads.androidBannerUnitId = "banner-unit";
+        ads.androidInterstitialUnitId = "interstitial-unit";
         Engine.Run(0f);
         ads.DisplayBanner();
         ads.DisplayBanner();
-        Assert.Equal(1, Count("BannerView YOUR_BANNER_AD_UNIT_ID 300x250 shown"));
+        Assert.Equal(1, Count("BannerView banner-unit 300x250 shown"));
         ads.HideBanner();
         Assert.False(ads.bannerShown);
-        Assert.Contains("BannerView YOUR_BANNER_AD_UNIT_ID destroyed", Log);
+        Assert.Contains("BannerView banner-unit destroyed", Log);
+        ads.amh.RequestNativeExpressAdView("", "native-unit", 280, 100);
+        ads.amh.RequestNativeExpressAdView("", "native-unit", 280, 100);
+        Assert.Contains("NativeExpressAdView native-unit destroyed", Log);
 
-        Engine.Run(0f);
-        Assert.True(ads.amh.isInterstitialReady);
-        ads.DisplayInterstitial();
-        Engine.Run(0f);
-        Assert.Contains("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown", Log);
+        for (int shown = 1; shown <= 2; shown++)
+        {
+            Engine.Run(0f);
+            Assert.True(ads.amh.isInterstitialReady);
+            ads.DisplayInterstitial();
+            Engine.Run(0f);
+            Assert.Equal(shown, Count("interstitial interstitial-unit shown"));
+        }
     }
 
     [Fact]
@@ -71,21 +79,25 @@ public class AdTests : SceneTest
     }
 
     [Fact]
-    public void LoadingBackgroundFollowsTheBuildIndex()
+    public void LoadingBackgroundFollowsTheBuildIndexAndCrossPromosTheScene()
     {
         Prefix();
         MenuHandlerMainMenu menus = Menus();
-        menus.blackBg = Off("BlackBg", null);
+        menus.blackBg = Make("BlackBg", null);
         AdManager ads = Ads();
         ads.DisplayInterstitial();
         Engine.Run(0f);
-        Assert.True(menus.blackBg.activeSelf);
+        Assert.False(menus.blackBg.activeSelf);
 
         SceneManager.LoadScene(2);
         GameManager game = Add<GameManager>("GameManager");
         game.loadBg = Off("LoadingBg", null);
         ads.CloseGameStartLoading(true);
         Assert.True(game.loadBg.activeSelf);
+        JSON_CrossPromo promo = Add<JSON_CrossPromo>("CrossPromo");
+        Add<MenuHandlerGameplay>("MenuHandlerGameplay").CrossPromos.Add(promo);
+        ads.ToggleCrossPromoNative(false);
+        Assert.False(promo.gameObject.activeSelf);
     }
 
     [Fact]
