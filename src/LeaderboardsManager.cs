@@ -106,8 +106,8 @@ public class LeaderboardsManager : MonoBehaviour
         int maxResOffset = (page + 1) * resultsPerPage;
 
         loadingText.SetActive(true);
-        // The one-second wait keeps the loading text on screen; two calls started close together
-        // both clear and then both draw rows.
+        // The one-second wait keeps the loading text on screen; a new page or load in that time
+        // stops this draw before it adds rows.
         yield return new WaitForSeconds(1f);
         loadingText.SetActive(false);
 
@@ -146,6 +146,8 @@ public class LeaderboardsManager : MonoBehaviour
 
     public void PrevPage()
     {
+        // A page still waiting to be drawn is dropped, so only the latest page is drawn.
+        StopAllCoroutines();
         currentPage--;
         // Clamps at zero so the page index never goes negative.
         if (currentPage <= 0)
@@ -166,6 +168,7 @@ public class LeaderboardsManager : MonoBehaviour
     public void NextPage()
     {
         // There is no upper clamp; a page past the end of the data just draws no rows.
+        StopAllCoroutines();
         currentPage++;
 
         if (testData)
@@ -290,6 +293,8 @@ public class LeaderboardsManager : MonoBehaviour
     void authenticationSucceededEvent(string param)
     {
         Debug.Log("authenticationSucceededEvent: " + param);
+        // Sign-in can finish after Start asked for the scores, so they are loaded again now.
+        LoadScoresForLeaderboard();
     }
 
     void authenticationFailedEvent(string error)
@@ -365,7 +370,8 @@ public class LeaderboardsManager : MonoBehaviour
         // Copies the incoming list so that later edits to the list passed in do not change what is
         // drawn.
         leaderboardData = new List<GPGScore>(scores);
-        // Redraws whatever page the user is on, not page zero.
+        // Redraws whatever page the user is on, not page zero, in place of a draw still waiting.
+        StopAllCoroutines();
         StartCoroutine(DisplayLeaderboardsData(currentPage));
     }
 

@@ -109,7 +109,7 @@ public class MenuTests : SceneTest
         Assert.Equal(new[] { "1 P30 300 200", "2 P29 290 150" }, Rows(list).Take(2));
         Assert.Equal(12, Rows(list).Length);
 
-        list.currentPage = 1;
+        list.NextPage();
         list.NextPage();
         Engine.Run(1.1f);
         Assert.Equal(new[] { "25 P6 60 200", "26 P5 50 150", "27 P4 40 100" }, Rows(list).Take(3));
