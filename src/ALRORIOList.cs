@@ -37,4 +37,12 @@ public abstract class ALRORIOList<T> : ALRORIO where T : ALRORIOList<T>
     {
         ActiveUnits.Remove((T)this);
     }
+
+    /// <summary>
+    /// A destroyed instance leaves Units, so Cnt counts live ones only.
+    /// </summary>
+    protected virtual void OnDestroy()
+    {
+        Units.Remove((T)this);
+    }
 }

@@ -101,6 +101,8 @@ public class RewardsHandler : MonoBehaviour {
         //Save Datetime
         string d = SetPrefString(DateTime.Now);
         writePrefString(d);
+        // The cooldown starts again now, so a button registered later stays hidden.
+        total = 0;
     }
 
     public void TriggerRewardAfterPurchase(int amount)

@@ -252,6 +252,13 @@ public class ArenaTests : SceneTest
         other.transform.position = new Vector3(6f, 1f, 2f);
         player.SendMessage("OnCollisionEnter", new Collision(other, other.transform.position));
         Assert.Equal(6f, Exploder(player).transform.position.x);
+
+        Engine.Run(5f);
+        VoxelDamageManager ai = Opponents(true)[0].GetComponent<VoxelDamageManager>();
+        ai.SendMessage("OnCollisionEnter", new Collision(player.gameObject, Vector3.zero));
+        Engine.Run(0.1f);
+        ai.SendMessage("OnCollisionEnter", new Collision(floor, floor.transform.position));
+        Assert.Equal(9f, Exploder(ai).transform.position.x);
     }
 
     [Fact]

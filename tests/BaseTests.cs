@@ -22,6 +22,9 @@ public class BaseTests : SceneTest
         Assert.Equal(new[] { a }, Unit.ActiveUnits);
         b.gameObject.SetActive(true);
         Assert.Equal(2, Unit.ActiveUnits.Count);
+        Object.Destroy(a.gameObject);
+        Engine.Run(0f);
+        Assert.Equal(1, Unit.Cnt);
         Assert.Same(a, a.ThisT.GetComponent<Unit>());
 
         DebugUtils.AssertMsg(false, "chunk count is negative");

@@ -61,6 +61,9 @@ public class RewardTests : SceneTest
         next.onClick.Invoke();
         Assert.False(rewards.rewardOKView.activeSelf);
         Assert.True(main.activeSelf);
+        GameObject later = Make("RewardButton", main, typeof(Button), typeof(CashStartButton));
+        Engine.Run(0.1f);
+        Assert.False(later.activeSelf);
         rewards.LoadStartWatchView(main);
         back.onClick.Invoke();
         Assert.False(rewards.rewardStartScreen.activeSelf);
