@@ -253,7 +253,7 @@ namespace UnityEngine
                         {
                             Call(mb, "OnDisable");
                         }
-                        coroutines.ForEach(c => c.done |= c.owner == (object)mb);
+                        mb.StopAllCoroutines();
                     }
                 }
             }
