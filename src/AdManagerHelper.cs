@@ -31,7 +31,7 @@ public class AdManagerHelper : MonoBehaviour {
     public void  RequestBanner()
     {
         {
-            string adUnitId = ALRORIOSingleton<AdManager>.I.androidBannerUnitId;
+            string adUnitId = AdManager.I.androidBannerUnitId;
 
             // The old banner is destroyed before the field is overwritten, so repeated requests
             // leave a single banner view in play.
@@ -63,7 +63,7 @@ public class AdManagerHelper : MonoBehaviour {
 
     public void RequestInterstitial()
     {
-        string adUnitId = ALRORIOSingleton<AdManager>.I.androidInterstitialUnitId;
+        string adUnitId = AdManager.I.androidInterstitialUnitId;
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);
         // Create an empty ad request.
@@ -137,7 +137,7 @@ public class AdManagerHelper : MonoBehaviour {
             this.nativeExpressAdView.Destroy();
         }
         // The flag on AdManager is cleared even when no native view exists.
-        ALRORIOSingleton<AdManager>.I.bannerShown = false;
+        AdManager.I.bannerShown = false;
     }
     public void DestroyStandardBanner()
     {
@@ -145,7 +145,7 @@ public class AdManagerHelper : MonoBehaviour {
         {
             this.bannerView.Destroy();
         }
-        ALRORIOSingleton<AdManager>.I.bannerShown = false;
+        AdManager.I.bannerShown = false;
     }
     public void ShowNative()
     {
@@ -201,7 +201,7 @@ public class AdManagerHelper : MonoBehaviour {
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         print("HandleRewardBasedVideoLoaded event received");
-        ALRORIOSingleton<AdManager>.I.isRewardedReady = true;
+        AdManager.I.isRewardedReady = true;
     }
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -221,7 +221,7 @@ public class AdManagerHelper : MonoBehaviour {
     {
         // A shown video is used up; the next request loads another.
         print("HandleRewardBasedVideoClosed event received");
-        ALRORIOSingleton<AdManager>.I.isRewardedReady = false;
+        AdManager.I.isRewardedReady = false;
     }
 
     //banner event handlers
