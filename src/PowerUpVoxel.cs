@@ -29,8 +29,8 @@ public class PowerUpVoxel : MonoBehaviour {
     public int coinValue;
 
     void Start () {
-		myCollider = base.gameObject.GetComponent<Collider>();
-		myTransform = base.gameObject.transform;
+		myCollider = gameObject.GetComponent<Collider>();
+		myTransform = gameObject.transform;
 	}
 
     void Update()
@@ -56,7 +56,7 @@ public class PowerUpVoxel : MonoBehaviour {
 
             // DontRequireReceiver lets the pickup work even when the manager object has no
             // BombPowerUp handler.
-            SimulatorManager.I.gameObject.SendMessage("BombPowerUp", base.gameObject, SendMessageOptions.DontRequireReceiver);
+            SimulatorManager.I.gameObject.SendMessage("BombPowerUp", gameObject, SendMessageOptions.DontRequireReceiver);
 
             //If hit by player, achievement update
             if (col.transform.root.gameObject.layer == LayerMask.NameToLayer("ThePlayer"))
@@ -103,13 +103,13 @@ public class PowerUpVoxel : MonoBehaviour {
             if (isCoin)
                 {
                     //Send coins collected message
-                    SimulatorManager.I.gameObject.SendMessage("CoinCollected", base.gameObject, SendMessageOptions.DontRequireReceiver);
+                    SimulatorManager.I.gameObject.SendMessage("CoinCollected", gameObject, SendMessageOptions.DontRequireReceiver);
                     SoundEffects (MenuHandlerGameplay.Instance.coinsSFX);
                 }
                 if (giveHealth)
                 {
                     //Send repair up message
-                    SimulatorManager.I.gameObject.SendMessage("UpdatePlayerHealth", base.gameObject, SendMessageOptions.DontRequireReceiver);
+                    SimulatorManager.I.gameObject.SendMessage("UpdatePlayerHealth", gameObject, SendMessageOptions.DontRequireReceiver);
 
                     if (col.transform.root.gameObject.layer == LayerMask.NameToLayer("ThePlayer"))
                     {
@@ -122,7 +122,7 @@ public class PowerUpVoxel : MonoBehaviour {
                 if (giveBoost)
                 {
                 //Send boost up message
-                SimulatorManager.I.gameObject.SendMessage("UpdatePlayerBoost", base.gameObject, SendMessageOptions.DontRequireReceiver);
+                SimulatorManager.I.gameObject.SendMessage("UpdatePlayerBoost", gameObject, SendMessageOptions.DontRequireReceiver);
                     SoundEffects (MenuHandlerGameplay.Instance.batterySFX);
                 }
 
