@@ -124,7 +124,7 @@ public class LeaderboardsManager : MonoBehaviour
                 // the one before; with 50, the third row sits 100 below originalY.
                 Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (yh * heightOffset), rowScoreTemplate.transform.localPosition.z);
 
-                GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation) as GameObject;
+                GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation);
                 // The parent is set before the local position, and the position is set again after
                 // it, so the row ends up placed relative to scorePlaceholder.
                 newRow.transform.parent = scorePlaceholder.transform;
@@ -204,7 +204,7 @@ public class LeaderboardsManager : MonoBehaviour
 
                 Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (yh * heightOffset), rowScoreTemplate.transform.localPosition.z);
 
-                GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation) as GameObject;
+                GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation);
                 newRow.transform.parent = scorePlaceholder.transform;
                 newRow.transform.localPosition = Vector3.zero;
                 newRow.transform.localScale = new Vector3(1f, 1f, 1f);

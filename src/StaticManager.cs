@@ -17,7 +17,7 @@ public class StaticManager : MonoBehaviour
         AdManager ad = FindObjectOfType<AdManager>();
         if (ad == null)
         {
-            GameObject go = Instantiate(adManager, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(adManager, Vector3.zero, Quaternion.identity);
             // This is forced active in case the prefab is stored inactive.
             go.SetActive(true);
 
