@@ -99,8 +99,7 @@ public class RewardsHandler : MonoBehaviour {
         }
 
         //Save Datetime
-        string d = SetPrefString(DateTime.Now);
-        writePrefString(d);
+        writePrefString(SetPrefString(DateTime.Now));
         // The cooldown starts again now, so a button registered later stays hidden.
         total = 0;
     }
@@ -181,30 +180,19 @@ public class RewardsHandler : MonoBehaviour {
             int tempMinute = int.Parse(dateElements[4]);
             int tempSecond = int.Parse(dateElements[5]);
 
-            DateTime readableTime = new DateTime(tempYear, tempMonth, tempDay, tempHour, tempMinute, tempSecond);
-            return readableTime;
+            return new DateTime(tempYear, tempMonth, tempDay, tempHour, tempMinute, tempSecond);
         }
         else
         {
             // With no saved time, a fixed past date is used, so the first run counts as well past
             // the cooldown.
-            DateTime readableTime = new DateTime(2017, 1, 1, 0, 0, 0);
-            return readableTime;
+            return new DateTime(2017, 1, 1, 0, 0, 0);
         }
     }
 
     public string SetPrefString(DateTime t)
     {
-        int tempYear = t.Year;
-        int tempMonth = t.Month;
-        int tempDay = t.Day;
-        int tempHour = t.Hour;
-        int tempMinute = t.Minute;
-        int tempSecond = t.Second;
-
-        string tempTime = tempDay + "." + tempMonth + "." + tempYear + "." + tempHour + "." + tempMinute + "." + tempSecond;
-
-        return tempTime;
+        return t.Day + "." + t.Month + "." + t.Year + "." + t.Hour + "." + t.Minute + "." + t.Second;
     }
 
     public void writePrefString(string s)

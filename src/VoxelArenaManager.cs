@@ -140,7 +140,7 @@ public class VoxelArenaManager : MonoBehaviour {
 
             int spawnedCarIndex = UnityEngine.Random.Range(0, maxOpponents);
             int spawnPositionIndex = UnityEngine.Random.Range(0, spawnPositionsParent.childCount);
-            GameObject opponentTank = Instantiate(VehicleList.Instance.aiTankEnemy, spawnPositions[spawnPositionIndex].position, spawnPositions[spawnPositionIndex].rotation);
+            Instantiate(VehicleList.Instance.aiTankEnemy, spawnPositions[spawnPositionIndex].position, spawnPositions[spawnPositionIndex].rotation);
 			
 		}
 	}
