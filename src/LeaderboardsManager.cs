@@ -129,7 +129,7 @@ public class LeaderboardsManager : MonoBehaviour
                 // it, so the row ends up placed relative to scorePlaceholder.
                 newRow.transform.parent = scorePlaceholder.transform;
                 newRow.transform.localPosition = Vector3.zero;
-                newRow.transform.localScale = new Vector3(1f, 1f, 1f);
+                newRow.transform.localScale = Vector3.one;
                 newRow.transform.localPosition = newPos;
 
                 // Child order in the template is fixed: 0 is the rank, 1 the name, 2 the score.
@@ -207,7 +207,7 @@ public class LeaderboardsManager : MonoBehaviour
                 GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation);
                 newRow.transform.parent = scorePlaceholder.transform;
                 newRow.transform.localPosition = Vector3.zero;
-                newRow.transform.localScale = new Vector3(1f, 1f, 1f);
+                newRow.transform.localScale = Vector3.one;
                 newRow.transform.localPosition = newPos;
 
                 newRow.transform.GetChild(0).GetComponent<Text>().text = score.formattedRank;

@@ -66,7 +66,7 @@ public class PowerUpVoxel : MonoBehaviour {
 
             //Pick randomly an explosion vector3 for side ways force
             int BombForceSelector = UnityEngine.Random.Range(1, 4);
-            Vector3 ExplosionVector = new Vector3(0, 0, 0);
+            Vector3 ExplosionVector = Vector3.zero;
             if (BombForceSelector == 1)
             {
                 ExplosionVector = transform.position;
