@@ -10,7 +10,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts on an empty engine, lays out the objects its job needs as a scene would, and
+/// Each test starts on an empty engine, lays out the objects it needs as a scene would, and
 /// reads what the scripts printed.
 /// </summary>
 public abstract class SceneTest : IDisposable
