@@ -158,15 +158,15 @@ public class AchievementsManager : MonoBehaviour{
         bool isDesert = false;
         bool isSurvivalMode = false;
 
-        string isS = "No";
+        string isSpecial = "No";
         // isSpecial and isSurvival count only when they hold "Yes". tankRun and mechMode count as
         // soon as the key exists, whatever its value.
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "isSpecial"))
         {
-            isS = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "isSpecial");
+            isSpecial = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "isSpecial");
         }
 
-        if (isS == "Yes")
+        if (isSpecial == "Yes")
         {
             isTank = true;
         }

@@ -114,15 +114,15 @@ public class LeaderboardsManager : MonoBehaviour
         // i counts every entry from 0, so with page 1 and 12 per page the rows drawn are entries
         // 12 to 23.
         int i = 0;
-        int yh = 0;
+        int drawnRows = 0;
         foreach (string score in leaderboardTestData)
         {
             if (i >= minResOffset && i < maxResOffset)
             {
 
-                // yh counts the rows drawn on this page, so each row lands heightOffset lower than
-                // the one before; with 50, the third row sits 100 below originalY.
-                Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (yh * heightOffset), rowScoreTemplate.transform.localPosition.z);
+                // drawnRows counts the rows drawn on this page, so each row lands heightOffset
+                // lower than the one before; with 50, the third row sits 100 below originalY.
+                Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (drawnRows * heightOffset), rowScoreTemplate.transform.localPosition.z);
 
                 GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation);
                 // The parent is set before the local position, and the position is set again after
@@ -138,7 +138,7 @@ public class LeaderboardsManager : MonoBehaviour
                 newRow.transform.GetChild(2).GetComponent<Text>().text = score;
 
                 newRow.SetActive(true);
-                yh++;
+                drawnRows++;
             }
             i++;
         }
@@ -196,13 +196,13 @@ public class LeaderboardsManager : MonoBehaviour
         loadingText.SetActive(false);
 
         int i = 0;
-        int yh = 0;
+        int drawnRows = 0;
         foreach (GPGScore score in leaderboardData)
         {
             if (i >= minResOffset && i < maxResOffset)
             {
 
-                Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (yh * heightOffset), rowScoreTemplate.transform.localPosition.z);
+                Vector3 newPos = new Vector3(rowScoreTemplate.transform.localPosition.x, originalY - (drawnRows * heightOffset), rowScoreTemplate.transform.localPosition.z);
 
                 GameObject newRow = Instantiate(rowScoreTemplate, rowScoreTemplate.transform.localPosition, rowScoreTemplate.transform.localRotation);
                 newRow.transform.parent = scorePlaceholder.transform;
@@ -215,7 +215,7 @@ public class LeaderboardsManager : MonoBehaviour
                 newRow.transform.GetChild(2).GetComponent<Text>().text = score.formattedScore;
 
                 newRow.SetActive(true);
-                yh++;
+                drawnRows++;
             }
             i++;
         }
